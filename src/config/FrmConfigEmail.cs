@@ -89,9 +89,9 @@ namespace EnviarEmail.config
             mskSenha.Text = configEmail.senhaEmail;
             txtservidor.Text = configEmail.servidorEmail;
             txtporta.Text = configEmail.portaEmail;
-            // Both boxes follow conssl inversely: 1 unchecks them and any other value checks them.
-            ckbSSL.Checked = conssl == 1 ? false : true;
-            ckbSenha.Checked = conssl == 1 ? false : true;
+            // Both boxes show what was saved: 1 checks them and any other value unchecks them.
+            ckbSSL.Checked = configEmail.conSSL == 1;
+            ckbSenha.Checked = configEmail.lembrarsenha == 1;
         }
 
         private void btnTestaConexao_Click(object sender, EventArgs e)
@@ -111,7 +111,7 @@ namespace EnviarEmail.config
             {
                 Salvar();
                 // The form closes only after validation passes and the save has run.
-                this.Dispose();
+                this.Close();
             }
         }
 
@@ -124,7 +124,7 @@ namespace EnviarEmail.config
 
         private void btnCancelar_Click(object sender, EventArgs e)
         {
-            this.Dispose();
+            this.Close();
         }
 
         private bool ValidarCampos()
@@ -196,7 +196,7 @@ namespace EnviarEmail.config
 
         public void FrmBase_KeyPress(object sender, KeyPressEventArgs e)
         {
-            // Escape saves here just like Enter, and it still has to pass validation first.
+            // Enter saves, after validation passes; Escape cancels.
             if (e.KeyChar == Convert.ToChar(Keys.Return))
             {
                 btnSalvar.PerformClick();
@@ -204,7 +204,7 @@ namespace EnviarEmail.config
 
             if (e.KeyChar == Convert.ToChar(Keys.Escape))
             {
-                btnSalvar.PerformClick();
+                btnCancelar.PerformClick();
             }
         }
 

@@ -1,0 +1,201 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Windows.Forms;
+using System.Xml;
+using EnviarEmail.config;
+using Xunit;
+
+namespace EnviarEmail.Tests
+{
+    public class EnviarEmailTests
+    {
+        const string Cnpj = "12345678000199";
+        readonly string pasta = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString("N")) + Path.DirectorySeparatorChar;
+
+        string Arquivo(string usuario)
+        {
+            return pasta + "config-email/" + Cnpj + "/" + usuario + "_config-email.xml";
+        }
+
+        string Valor(string usuario, string campo)
+        {
+            XmlDocument doc = new XmlDocument();
+            doc.Load(Arquivo(usuario));
+            return doc.SelectSingleNode("/configEmail/" + campo).InnerText;
+        }
+
+        void Conta(string usuario, string porta)
+        {
+            new ClsConfigEmail(usuario, Cnpj, pasta).SalvaXmlConfig(usuario + "@exemplo.com", "segredo", "127.0.0.1", porta, usuario + "@exemplo.com", 0, 1);
+        }
+
+        static bool Preencher(Form f, params string[] camposValores)
+        {
+            for (int i = 0; i < camposValores.Length; i += 2)
+            {
+                Tela.Campo<Control>(f, camposValores[i]).Text = camposValores[i + 1];
+            }
+            return true;
+        }
+
+        [Fact]
+        public void PrimeiraExecucaoPedeAContaESalvaComSenhaCifrada()
+        {
+            string anexo = pasta + "rel.txt";
+            string de = null, anexoNaTela = null;
+            bool habilitada = false, nadaSalvoComErro = false;
+
+            Tela.Conduzir(() => Tela.Programa("joao", Cnpj, pasta, anexo),
+                f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnSalvar"); return true; },
+                f => { nadaSalvoComErro = !File.Exists(Arquivo("joao")); return Tela.Caixa(f, "Os seguintes campos apresentam erro"); },
+                f => f is FrmConfigEmail && Preencher(f, "txtNome", "Joao", "txtemail", "joao@exemplo.com", "txtuser", "joao@exemplo.com",
+                    "mskSenha", "segredo", "txtservidor", "127.0.0.1", "txtporta", "2525"),
+                f => { Tela.Campo<CheckBox>(f, "ckbSSL").Checked = false; Tela.Clicar(f, "btnSalvar"); return true; },
+                f =>
+                {
+                    if (!(f is FrmEnviarEmail)) return false;
+                    de = Tela.Campo<TextBox>(f, "txtDe").Text;
+                    anexoNaTela = Tela.Campo<TextBox>(f, "txtAnexo").Text;
+                    habilitada = f.Enabled;
+                    f.Close();
+                    return true;
+                });
+
+            Assert.True(nadaSalvoComErro);
+            Assert.Equal("joao@exemplo.com", de);
+            Assert.Equal(anexo, anexoNaTela);
+            Assert.True(habilitada, "a janela principal ficou desabilitada depois da configuração");
+            Assert.Equal("127.0.0.1", Valor("joao", "servidor"));
+            Assert.Equal("2525", Valor("joao", "porta"));
+            Assert.Equal("0", Valor("joao", "conssl"));
+            Assert.NotEqual("", Valor("joao", "senha"));
+            Assert.DoesNotContain("segredo", File.ReadAllText(Arquivo("joao")));
+            ClsConfigEmail lida = new ClsConfigEmail("joao", Cnpj, pasta);
+            lida.CarregaXML();
+            Assert.Equal("segredo", lida.senhaEmail);
+        }
+
+        [Fact]
+        public void PrimeiraExecucaoCanceladaAbreAJanelaSemRemetente()
+        {
+            string de = null;
+
+            Tela.Conduzir(() => Tela.Programa("joao", Cnpj, pasta),
+                f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnCancelar"); return true; },
+                f => { if (!(f is FrmEnviarEmail)) return false; de = Tela.Campo<TextBox>(f, "txtDe").Text; f.Close(); return true; });
+
+            Assert.Equal("", de);
+            Assert.Equal("", Valor("joao", "senha"));
+        }
+
+        [Fact]
+        public void EditarMostraOSalvoEGravaOQueMudou()
+        {
+            Conta("joao", "2525");
+            string senha = null, de = null;
+            bool? ssl = null, lembrar = null;
+            bool habilitada = false;
+            byte[] antesDoEscape = null, depoisDoEscape = null;
+
+            Tela.Conduzir(() => Tela.Programa("joao", Cnpj, pasta),
+                f => { if (!(f is FrmEnviarEmail)) return false; Tela.Clicar(f, "btnConfigurar"); return true; },
+                f =>
+                {
+                    if (!(f is FrmConfigEmail)) return false;
+                    senha = Tela.Campo<MaskedTextBox>(f, "mskSenha").Text;
+                    ssl = Tela.Campo<CheckBox>(f, "ckbSSL").Checked;
+                    lembrar = Tela.Campo<CheckBox>(f, "ckbSenha").Checked;
+                    Preencher(f, "txtservidor", "localhost", "txtemail", "joao.silva@exemplo.com");
+                    Tela.Clicar(f, "btnSalvar");
+                    return true;
+                },
+                f =>
+                {
+                    if (!(f is FrmEnviarEmail)) return false;
+                    de = Tela.Campo<TextBox>(f, "txtDe").Text;
+                    habilitada = f.Enabled;
+                    antesDoEscape = File.ReadAllBytes(Arquivo("joao"));
+                    Tela.Clicar(f, "btnConfigurar");
+                    return true;
+                },
+                f => f is FrmConfigEmail && Preencher(f, "txtservidor", "outro.exemplo.com"),
+                f => { Tela.Tecla(f, "txtservidor", Keys.Escape); return true; },
+                f => { if (!(f is FrmEnviarEmail)) return false; habilitada &= f.Enabled; depoisDoEscape = File.ReadAllBytes(Arquivo("joao")); Tela.Clicar(f, "btnConfigurar"); return true; },
+                f => f is FrmConfigEmail && Preencher(f, "txtporta", "2626"),
+                f => { Tela.Tecla(f, "txtporta", Keys.Return); return true; },
+                f => { if (!(f is FrmEnviarEmail)) return false; f.Close(); return true; });
+
+            Assert.Equal("segredo", senha);
+            Assert.False(ssl);
+            Assert.True(lembrar);
+            Assert.Equal("joao.silva@exemplo.com", de);
+            Assert.True(habilitada, "a janela principal ficou desabilitada depois da edição");
+            Assert.Equal("localhost", Valor("joao", "servidor"));
+            Assert.Equal("2626", Valor("joao", "porta"));
+            Assert.Equal("0", Valor("joao", "conssl"));
+            Assert.Equal(antesDoEscape, depoisDoEscape);
+            ClsConfigEmail lida = new ClsConfigEmail("joao", Cnpj, pasta);
+            lida.CarregaXML();
+            Assert.Equal("segredo", lida.senhaEmail);
+        }
+
+        [Fact]
+        public void TestarContaEnviaParaAPropriaConta()
+        {
+            using (ServidorSmtp servidor = new ServidorSmtp())
+            {
+                ClsEnviarEmail enviar = new ClsEnviarEmail("joao", Cnpj, pasta);
+                Conta("joao", servidor.Porta);
+                Tela.Conduzir(enviar.EditaConfiguracaoEmail,
+                    f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnTestaConexao"); return true; },
+                    f => Tela.Caixa(f, "Conexao efetuada com sucesso"),
+                    f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnCancelar"); return true; });
+
+                Conta("joao", ServidorSmtp.PortaLivre());
+                Tela.Conduzir(enviar.EditaConfiguracaoEmail,
+                    f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnTestaConexao"); return true; },
+                    f => Tela.Caixa(f, "Erro na Transmissao do Email"),
+                    f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnCancelar"); return true; });
+
+                string mensagem = Assert.Single(servidor.Mensagens());
+                Assert.Contains("Subject: Teste de Conexao usuario - joao@exemplo.com", mensagem);
+                Assert.Contains("X-RcptTo: joao@exemplo.com", mensagem);
+            }
+        }
+
+        [Fact]
+        public void EnviarMandaOAnexoATodosOsDestinatarios()
+        {
+            string anexo = pasta + "rel.txt";
+            Directory.CreateDirectory(pasta);
+            File.WriteAllText(anexo, "relatorio do mes");
+            using (ServidorSmtp servidor = new ServidorSmtp())
+            {
+                Conta("joao", servidor.Porta);
+                Tela.Conduzir(() => Tela.Programa("joao", Cnpj, pasta, anexo),
+                    f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com;invalido"),
+                    f => { Tela.Clicar(f, "btnEnviar"); return true; },
+                    f => Tela.Caixa(f, "Destinatario invalido"),
+                    f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com;b@exemplo.com", "txtAnexo", ""),
+                    f => { Tela.Clicar(f, "btnEnviar"); return true; },
+                    f => Tela.Caixa(f, "Anexo"),
+                    f => f is FrmEnviarEmail && Preencher(f, "txtAnexo", anexo),
+                    f => { Tela.Clicar(f, "btnEnviar"); return true; });
+
+                Conta("maria", ServidorSmtp.PortaLivre());
+                Tela.Conduzir(() => Tela.Programa("maria", Cnpj, pasta, anexo),
+                    f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com"),
+                    f => { Tela.Clicar(f, "btnEnviar"); return true; },
+                    f => Tela.Caixa(f, "Erro na Transmissao do Email"),
+                    f => { if (!(f is FrmEnviarEmail)) return false; Tela.Clicar(f, "btnCancelar"); return true; });
+
+                string mensagem = Assert.Single(servidor.Mensagens());
+                Assert.Contains("X-RcptTo: a@exemplo.com, b@exemplo.com", mensagem);
+                Assert.Contains("Email enviado manualmente via Sistema", mensagem);
+                Assert.Contains("filename=rel.txt", mensagem);
+                Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(anexo)), mensagem);
+            }
+        }
+    }
+}
