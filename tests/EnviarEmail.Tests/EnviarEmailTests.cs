@@ -47,11 +47,11 @@ namespace EnviarEmail.Tests
             bool habilitada = false, nadaSalvoComErro = false;
 
             Tela.Conduzir(() => Tela.Programa("joao", Cnpj, pasta, anexo),
-                f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnSalvar"); return true; },
+                f => Tela.Clicar<FrmConfigEmail>(f, "btnSalvar"),
                 f => { nadaSalvoComErro = !File.Exists(Arquivo("joao")); return Tela.Caixa(f, "Os seguintes campos apresentam erro"); },
                 f => f is FrmConfigEmail && Preencher(f, "txtNome", "Joao", "txtemail", "joao@exemplo.com", "txtuser", "joao@exemplo.com",
                     "mskSenha", "segredo", "txtservidor", "127.0.0.1", "txtporta", "2525"),
-                f => { Tela.Campo<CheckBox>(f, "ckbSSL").Checked = false; Tela.Clicar(f, "btnSalvar"); return true; },
+                f => { Tela.Campo<CheckBox>(f, "ckbSSL").Checked = false; return Tela.Clicar<FrmConfigEmail>(f, "btnSalvar"); },
                 f =>
                 {
                     if (!(f is FrmEnviarEmail)) return false;
@@ -82,7 +82,7 @@ namespace EnviarEmail.Tests
             string de = null;
 
             Tela.Conduzir(() => Tela.Programa("joao", Cnpj, pasta),
-                f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnCancelar"); return true; },
+                f => Tela.Clicar<FrmConfigEmail>(f, "btnCancelar"),
                 f => { if (!(f is FrmEnviarEmail)) return false; de = Tela.Campo<TextBox>(f, "txtDe").Text; f.Close(); return true; });
 
             Assert.Equal("", de);
@@ -99,7 +99,7 @@ namespace EnviarEmail.Tests
             byte[] antesDoEscape = null, depoisDoEscape = null;
 
             Tela.Conduzir(() => Tela.Programa("joao", Cnpj, pasta),
-                f => { if (!(f is FrmEnviarEmail)) return false; Tela.Clicar(f, "btnConfigurar"); return true; },
+                f => Tela.Clicar<FrmEnviarEmail>(f, "btnConfigurar"),
                 f =>
                 {
                     if (!(f is FrmConfigEmail)) return false;
@@ -107,8 +107,7 @@ namespace EnviarEmail.Tests
                     ssl = Tela.Campo<CheckBox>(f, "ckbSSL").Checked;
                     lembrar = Tela.Campo<CheckBox>(f, "ckbSenha").Checked;
                     Preencher(f, "txtservidor", "localhost", "txtemail", "joao.silva@exemplo.com");
-                    Tela.Clicar(f, "btnSalvar");
-                    return true;
+                    return Tela.Clicar<FrmConfigEmail>(f, "btnSalvar");
                 },
                 f =>
                 {
@@ -116,14 +115,17 @@ namespace EnviarEmail.Tests
                     de = Tela.Campo<TextBox>(f, "txtDe").Text;
                     habilitada = f.Enabled;
                     antesDoEscape = File.ReadAllBytes(Arquivo("joao"));
-                    Tela.Clicar(f, "btnConfigurar");
-                    return true;
+                    return Tela.Clicar<FrmEnviarEmail>(f, "btnConfigurar");
                 },
-                f => f is FrmConfigEmail && Preencher(f, "txtservidor", "outro.exemplo.com"),
-                f => { Tela.Tecla(f, "txtservidor", Keys.Escape); return true; },
-                f => { if (!(f is FrmEnviarEmail)) return false; habilitada &= f.Enabled; depoisDoEscape = File.ReadAllBytes(Arquivo("joao")); Tela.Clicar(f, "btnConfigurar"); return true; },
-                f => f is FrmConfigEmail && Preencher(f, "txtporta", "2626"),
-                f => { Tela.Tecla(f, "txtporta", Keys.Return); return true; },
+                f => f is FrmConfigEmail && Preencher(f, "txtservidor", "outro.exemplo.com") && Tela.Tecla(f, "txtservidor", Keys.Escape),
+                f =>
+                {
+                    if (!(f is FrmEnviarEmail)) return false;
+                    habilitada &= f.Enabled;
+                    depoisDoEscape = File.ReadAllBytes(Arquivo("joao"));
+                    return Tela.Clicar<FrmEnviarEmail>(f, "btnConfigurar");
+                },
+                f => f is FrmConfigEmail && Preencher(f, "txtporta", "2626") && Tela.Tecla(f, "txtporta", Keys.Return),
                 f => { if (!(f is FrmEnviarEmail)) return false; f.Close(); return true; });
 
             Assert.Equal("segredo", senha);
@@ -148,15 +150,15 @@ namespace EnviarEmail.Tests
                 ClsEnviarEmail enviar = new ClsEnviarEmail("joao", Cnpj, pasta);
                 Conta("joao", servidor.Porta);
                 Tela.Conduzir(enviar.EditaConfiguracaoEmail,
-                    f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnTestaConexao"); return true; },
+                    f => Tela.Clicar<FrmConfigEmail>(f, "btnTestaConexao"),
                     f => Tela.Caixa(f, "Conexao efetuada com sucesso"),
-                    f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnCancelar"); return true; });
+                    f => Tela.Clicar<FrmConfigEmail>(f, "btnCancelar"));
 
                 Conta("joao", ServidorSmtp.PortaLivre());
                 Tela.Conduzir(enviar.EditaConfiguracaoEmail,
-                    f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnTestaConexao"); return true; },
+                    f => Tela.Clicar<FrmConfigEmail>(f, "btnTestaConexao"),
                     f => Tela.Caixa(f, "Erro na Transmissao do Email"),
-                    f => { if (!(f is FrmConfigEmail)) return false; Tela.Clicar(f, "btnCancelar"); return true; });
+                    f => Tela.Clicar<FrmConfigEmail>(f, "btnCancelar"));
 
                 string mensagem = Assert.Single(servidor.Mensagens());
                 Assert.Contains("Subject: Teste de Conexao usuario - joao@exemplo.com", mensagem);
@@ -174,21 +176,17 @@ namespace EnviarEmail.Tests
             {
                 Conta("joao", servidor.Porta);
                 Tela.Conduzir(() => Tela.Programa("joao", Cnpj, pasta, anexo),
-                    f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com;invalido"),
-                    f => { Tela.Clicar(f, "btnEnviar"); return true; },
+                    f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com;invalido") && Tela.Clicar<FrmEnviarEmail>(f, "btnEnviar"),
                     f => Tela.Caixa(f, "Destinatario invalido"),
-                    f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com;b@exemplo.com", "txtAnexo", ""),
-                    f => { Tela.Clicar(f, "btnEnviar"); return true; },
+                    f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com;b@exemplo.com", "txtAnexo", "") && Tela.Clicar<FrmEnviarEmail>(f, "btnEnviar"),
                     f => Tela.Caixa(f, "Anexo"),
-                    f => f is FrmEnviarEmail && Preencher(f, "txtAnexo", anexo),
-                    f => { Tela.Clicar(f, "btnEnviar"); return true; });
+                    f => f is FrmEnviarEmail && Preencher(f, "txtAnexo", anexo) && Tela.Clicar<FrmEnviarEmail>(f, "btnEnviar"));
 
                 Conta("maria", ServidorSmtp.PortaLivre());
                 Tela.Conduzir(() => Tela.Programa("maria", Cnpj, pasta, anexo),
-                    f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com"),
-                    f => { Tela.Clicar(f, "btnEnviar"); return true; },
+                    f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com") && Tela.Clicar<FrmEnviarEmail>(f, "btnEnviar"),
                     f => Tela.Caixa(f, "Erro na Transmissao do Email"),
-                    f => { if (!(f is FrmEnviarEmail)) return false; Tela.Clicar(f, "btnCancelar"); return true; });
+                    f => Tela.Clicar<FrmEnviarEmail>(f, "btnCancelar"));
 
                 string mensagem = Assert.Single(servidor.Mensagens());
                 Assert.Contains("X-RcptTo: a@exemplo.com, b@exemplo.com", mensagem);

@@ -54,17 +54,21 @@ namespace EnviarEmail.Tests
             return (T)f.Controls.Find(nome, true)[0];
         }
 
-        public static void Clicar(Form f, string botao)
+        /// <summary>Clica no botão se a janela do topo é a esperada.</summary>
+        public static bool Clicar<T>(Form f, string botao) where T : Form
         {
+            if (!(f is T)) return false;
             f.BeginInvoke((Action)(() => Campo<Button>(f, botao).PerformClick()));
+            return true;
         }
 
         // A tecla chega ao campo como o teclado a entregaria: pelo evento KeyPress do controle.
-        public static void Tecla(Form f, string campo, Keys tecla)
+        public static bool Tecla(Form f, string campo, Keys tecla)
         {
             Control c = Campo<Control>(f, campo);
             MethodInfo onKeyPress = typeof(Control).GetMethod("OnKeyPress", BindingFlags.Instance | BindingFlags.NonPublic);
             f.BeginInvoke((Action)(() => onKeyPress.Invoke(c, new object[] { new KeyPressEventArgs((char)tecla) })));
+            return true;
         }
 
         /// <summary>Fecha a MessageBox do topo se o seu texto contém o trecho.</summary>
