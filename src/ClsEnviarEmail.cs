@@ -69,7 +69,7 @@ namespace EnviarEmail
             string erros = "";
             if (!string.IsNullOrEmpty(destinatario))
             {
-                string[] dest = destinatario.Split(';');
+                string[] dest = destinatario.TrimEnd(';').Split(';');
 
                 foreach (string email in dest)
                 {

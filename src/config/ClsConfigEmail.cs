@@ -47,7 +47,7 @@ namespace EnviarEmail.config
             }
             catch (Exception e)
             {
-                Console.WriteLine("Erro na criação do diretório de configuração de email!", e.ToString());
+                MessageBox.Show("Erro na criação do diretório de configuração de email!\n" + e.Message, "Erro", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return false;
             }
         }
@@ -122,13 +122,15 @@ namespace EnviarEmail.config
                 FrmConfigEmail tela = new FrmConfigEmail(cnpj, usuario, caminhoConfigCobol);
                 tela.ShowDialog();
                 SalvaXmlConfig(tela.nomeuser, tela.senha, tela.servidor, tela.porta, tela.enderecoemail, tela.conssl, tela.lembrarsenha);
-                return VerificaArquivoConfiguracao();
+                return File.Exists(nomeArquivo) && VerificaArquivoConfiguracao();
             }
         }
 
         public bool EditaArquivoConfiguracao()
         {
             {
+                if (!File.Exists(nomeArquivo))
+                    return criaArquivoConfiguracao();
                 FrmConfigEmail tela = new FrmConfigEmail(cnpj, usuario, caminhoConfigCobol, true);
                 tela.ShowDialog();
                 return VerificaArquivoConfiguracao();
@@ -187,10 +189,10 @@ namespace EnviarEmail.config
             {
                 try
                 {
-                    string msgEmail = String.Format(mensagem);
+                    string msgEmail = mensagem;
 
                     //Declaração de Credêncioais do Usuário
-                    SmtpClient SmtpServer = new SmtpClient(servidorEmail, Convert.ToInt32(portaEmail));
+                    using SmtpClient SmtpServer = new SmtpClient(servidorEmail, Convert.ToInt32(portaEmail));
                     SmtpServer.DeliveryMethod = SmtpDeliveryMethod.Network;
                     SmtpServer.UseDefaultCredentials = false;
                     SmtpServer.EnableSsl = (conSSL == 1) ? true : false;
@@ -202,7 +204,7 @@ namespace EnviarEmail.config
                     MailAddress pertencente = new MailAddress(emailEmail);
 
                     //Declaração da Mensagem
-                    MailMessage mail = new MailMessage();
+                    using MailMessage mail = new MailMessage();
                     mail.From = pertencente;
                     if (destinatarios.Length > 1)
                     {
@@ -214,7 +216,7 @@ namespace EnviarEmail.config
                     }
                     else
                     {
-                        MailAddress p = new MailAddress(destinatario);
+                        MailAddress p = new MailAddress(destinatarios[0]);
                         mail.To.Add(p);
                     }
 

@@ -90,6 +90,23 @@ namespace EnviarEmail.Tests
         }
 
         [Fact]
+        public void InicioComErroAvisaSemTravar()
+        {
+            Tela.Conduzir(() => Tela.Programa("joao", Cnpj), f => Tela.Caixa(f, "Uso: EnviarEmail.exe"));
+
+            // Um arquivo no lugar da pasta: a conta não pode ser salva e a tela de configuração não volta sozinha.
+            Directory.CreateDirectory(pasta);
+            File.WriteAllText(pasta + "arquivo", "");
+            Func<Form, bool> erroNaPasta = f => Tela.Caixa(f, "Erro na criação do diretório de configuração de email!");
+            Tela.Conduzir(() => Tela.Programa("joao", Cnpj, pasta + "arquivo/"),
+                erroNaPasta, erroNaPasta,
+                f => Tela.Clicar<FrmConfigEmail>(f, "btnCancelar"), erroNaPasta,
+                f => Tela.Clicar<FrmEnviarEmail>(f, "btnConfigurar"), erroNaPasta,
+                f => Tela.Clicar<FrmConfigEmail>(f, "btnCancelar"), erroNaPasta,
+                f => Tela.Clicar<FrmEnviarEmail>(f, "btnCancelar"));
+        }
+
+        [Fact]
         public void EditarMostraOSalvoEGravaOQueMudou()
         {
             Conta("joao", "2525");
@@ -180,7 +197,7 @@ namespace EnviarEmail.Tests
                     f => Tela.Caixa(f, "Destinatario invalido"),
                     f => f is FrmEnviarEmail && Preencher(f, "txtPara", "a@exemplo.com;b@exemplo.com", "txtAnexo", "") && Tela.Clicar<FrmEnviarEmail>(f, "btnEnviar"),
                     f => Tela.Caixa(f, "Anexo"),
-                    f => f is FrmEnviarEmail && Preencher(f, "txtAnexo", anexo) && Tela.Clicar<FrmEnviarEmail>(f, "btnEnviar"));
+                    f => f is FrmEnviarEmail && Preencher(f, "txtAnexo", anexo, "txtMensagem", "Total {1} itens") && Tela.Clicar<FrmEnviarEmail>(f, "btnEnviar"));
 
                 Conta("maria", ServidorSmtp.PortaLivre());
                 Tela.Conduzir(() => Tela.Programa("maria", Cnpj, pasta, anexo),
@@ -191,6 +208,7 @@ namespace EnviarEmail.Tests
                 string mensagem = Assert.Single(servidor.Mensagens());
                 Assert.Contains("X-RcptTo: a@exemplo.com, b@exemplo.com", mensagem);
                 Assert.Contains("Email enviado manualmente via Sistema", mensagem);
+                Assert.Contains("Total {1} itens", mensagem);
                 Assert.Contains("filename=rel.txt", mensagem);
                 Assert.Contains(Convert.ToBase64String(File.ReadAllBytes(anexo)), mensagem);
             }
