@@ -31,11 +31,11 @@ namespace EnviarEmail.config
             this.usuario = usuario;
             this.cnpj = cnpj;
             this.caminhoConfigCobol = caminhoConfigCobol;
-            VerificaEistenciaDiretorioConfiguracao();
+            VerificaExistenciaDiretorioConfiguracao();
             nomeArquivo = caminhoConfigCobol + caminhoConfig + cnpj + "\\" + usuario + "_" + configEmail;
         }
 
-        public bool VerificaEistenciaDiretorioConfiguracao()
+        public bool VerificaExistenciaDiretorioConfiguracao()
         {
             try
             {
@@ -139,7 +139,7 @@ namespace EnviarEmail.config
 
         public void SalvaXmlConfig(string usuarioEmail, string senhaEmail, string servidorEmail, string portaEmail, string emailEmail, int conSsl,int lembrarsenha)
         {
-            if (VerificaEistenciaDiretorioConfiguracao())
+            if (VerificaExistenciaDiretorioConfiguracao())
             {
                 this.usuarioEmail = usuarioEmail;
                 this.senhaEmail = senhaEmail;
