@@ -93,9 +93,8 @@ namespace EnviarEmail
             return true;
         }
 
-        private bool ValidarEmail(string txtEmail)
+        private bool ValidarEmail(string email)
         {
-            string email = txtEmail;
             Regex regex = new Regex(@"^[A-Za-z0-9](([_\.\-]?[a-zA-Z0-9]+)*)@([A-Za-z0-9]+)(([\.\-]?[a-zA-Z0-9]+)*)\.([A-Za-z]{2,})$");
 
             if (regex.IsMatch(email))

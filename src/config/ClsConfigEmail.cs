@@ -189,8 +189,6 @@ namespace EnviarEmail.config
             {
                 try
                 {
-                    string msgEmail = mensagem;
-
                     //Declaração de Credêncioais do Usuário
                     using SmtpClient SmtpServer = new SmtpClient(servidorEmail, Convert.ToInt32(portaEmail));
                     SmtpServer.DeliveryMethod = SmtpDeliveryMethod.Network;
@@ -221,7 +219,7 @@ namespace EnviarEmail.config
                     }
 
                     mail.Subject = assunto;
-                    mail.Body = msgEmail;
+                    mail.Body = mensagem;
 
                     if (anexos.Length > 0)
                     {
